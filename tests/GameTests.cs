@@ -18,7 +18,7 @@ public class GameTests : IDisposable
     private void Build()
     {
         game = new Game();
-        game.engine.Frame(0.02f);
+        Run(0.02f);
     }
 
     public void Dispose() => File.Delete(PlayerPrefs.path);
