@@ -58,9 +58,8 @@ namespace UnityEngine
             destroyed.Clear();
         }
 
-        internal void StartCoroutine(IEnumerator routine) => Advance(routine);
-
-        private void Advance(IEnumerator routine)
+        /// <summary>Runs a coroutine to its next yield; a WaitForSeconds puts off the one after.</summary>
+        internal void Advance(IEnumerator routine)
         {
             if (routine.MoveNext())
             {

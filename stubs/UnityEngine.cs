@@ -64,7 +64,7 @@ namespace UnityEngine
     {
         internal bool started;
 
-        public void StartCoroutine(IEnumerator routine) => Engine.current.StartCoroutine(routine);
+        public void StartCoroutine(IEnumerator routine) => Engine.current.Advance(routine);
 
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
