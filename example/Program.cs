@@ -127,7 +127,8 @@ public class Game
         {
             engine.Frame((float)clock.Elapsed.TotalSeconds);
             clock.Restart();
-            if (Screen() != shown) output.WriteLine(shown = Screen());
+            var screen = Screen();
+            if (screen != shown) output.WriteLine(shown = screen);
             if (line.IsCompleted)
             {
                 if (line.Result == null) return;
