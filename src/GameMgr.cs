@@ -26,6 +26,10 @@ public class GameMgr : MonoBehaviour
     /// Matches DataMgr.disection codes and stops a turn onto the opposite axis.
     /// </summary>
     private int nowdircetion = 1;
+    /// <summary>
+    /// The direction of the last step, so that two quick turns can't take the head back onto the body.
+    /// </summary>
+    private int lastdircetion = 1;
     public float timerGap=0.5f;
     private float timer;
 
@@ -46,24 +50,24 @@ public class GameMgr : MonoBehaviour
         {
             // A new direction is taken only when it is on the other axis: moving up (1), only 3 or
             // 4 are accepted.
-            if (nowdircetion != 1 && nowdircetion != 2 && dataMgr.disection == 1)
+            if (nowdircetion != 1 && nowdircetion != 2 && lastdircetion != 2 && dataMgr.disection == 1)
             {
                 nowdircetion = 1;
                 now = up;
             }
-            else if (nowdircetion != 1 && nowdircetion != 2 && dataMgr.disection == 2)
+            else if (nowdircetion != 1 && nowdircetion != 2 && lastdircetion != 1 && dataMgr.disection == 2)
             {
                 nowdircetion = 2;
                 now = down;
 
             }
-            else if (nowdircetion != 3 && nowdircetion != 4 && dataMgr.disection == 3)
+            else if (nowdircetion != 3 && nowdircetion != 4 && lastdircetion != 4 && dataMgr.disection == 3)
             {
                 nowdircetion = 3;
                 now = left;
 
             }
-            else if (nowdircetion != 3 && nowdircetion != 4 && dataMgr.disection == 4)
+            else if (nowdircetion != 3 && nowdircetion != 4 && lastdircetion != 3 && dataMgr.disection == 4)
             {
                 nowdircetion = 4;
                 now = right;
@@ -90,6 +94,7 @@ public class GameMgr : MonoBehaviour
                 timer = 0;
                 // Example: with now = up (0,2,0), the head moves up by 0.2 units per tick.
                 this.transform.position = 0.1f * now + this.transform.position;
+                lastdircetion = nowdircetion;
 
                 // Needs at least one segment; CreaetBody always makes three.
                 snakeBody[0].transform.position = tem;
@@ -144,6 +149,8 @@ public class GameMgr : MonoBehaviour
         dataMgr.disection = 1;
 
         now = up;
+        nowdircetion = 1;
+        lastdircetion = 1;
     }
 
     void CreateFood()

@@ -106,6 +106,37 @@ public class GameTests : IDisposable
         Step();
         Assert.Equal(-0.4f, Head.x, 3);
         Assert.Equal(0.2f, Head.y, 3);
+        // Down, then right before the next step: right is still the way back, and is ignored.
+        game.Press("down");
+        Run(0.02f);
+        game.Press("right");
+        Step();
+        Assert.Equal(-0.4f, Head.x, 3);
+        Assert.Equal(0f, Head.y, 3);
+    }
+
+    [Fact]
+    public void AGameAfterOneThatEndedGoingDownStartsGoingUp()
+    {
+        StartGame();
+        // Before and after the new game's first step, down is the way back and is ignored.
+        foreach (var y in new[] { 0f, 0.2f })
+        {
+            RunUntil(() => game.dataMgr.isgame);
+            game.Press("left");
+            Step();
+            game.Press("down");
+            RunUntil(() => game.canvasMgr.canvas_gameover.activeSelf);
+            game.Press("again");
+            RunUntil(() => game.dataMgr.isgame);
+            if (y > 0) Step();
+            game.Press("left");
+            Run(0.02f);
+            game.Press("down");
+            Step();
+            Assert.Equal(-0.2f, Head.x, 3);
+            Assert.Equal(y, Head.y, 3);
+        }
     }
 
     [Fact]
