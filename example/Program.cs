@@ -23,11 +23,11 @@ public class Game
 
     public Game()
     {
-        // DataMgr.Start needs CanvasMgr.Start to have run, so the order of the managers matters.
+        // DataMgr first, so its Start runs before CanvasMgr's, as the engine may run them.
         var manager = new GameObject { tag = "GameManager" };
+        dataMgr = manager.AddComponent<DataMgr>();
         canvasMgr = manager.AddComponent<CanvasMgr>();
         gameMgr = manager.AddComponent<GameMgr>();
-        dataMgr = manager.AddComponent<DataMgr>();
 
         gameMgr.canvas = new GameObject();
         canvasMgr.canvas_login = new GameObject();

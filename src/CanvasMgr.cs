@@ -19,8 +19,8 @@ public class CanvasMgr : MonoBehaviour
     public Text curscore_game;
     public Text curscore_gameover;
 
-    // Start is called before the first frame update
-    void Start()
+    // Awake runs before any Start, so DataMgr.Start finds dataMgr set whatever the order
+    void Awake()
     {
         dataMgr = GameObject.FindGameObjectWithTag("GameManager").GetComponent<DataMgr>();
         gameMgr = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameMgr>();

@@ -30,12 +30,14 @@ namespace UnityEngine
             return template;
         }
 
-        /// <summary>One frame: pending Starts, triggers, Updates, due coroutines, then destroys.</summary>
+        /// <summary>One frame: pending Awakes then Starts, triggers, Updates, due coroutines, then destroys.</summary>
         public void Frame(float deltaTime)
         {
             Time.deltaTime = deltaTime;
             time += deltaTime;
-            foreach (var behaviour in Behaviours().Where(b => !b.started))
+            var pending = Behaviours().Where(b => !b.started).ToList();
+            pending.ForEach(b => Call(b, "Awake"));
+            foreach (var behaviour in pending)
             {
                 behaviour.started = true;
                 Call(behaviour, "Start");
