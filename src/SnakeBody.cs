@@ -30,8 +30,10 @@ public class SnakeBody : MonoBehaviour
         Debug.Log("碰撞"+collision.gameObject.tag);
 
         // Food is eaten by any segment, not only the head, and needs no isgame check.
-        if (collision.gameObject.tag.Equals("Food"))
+        if (collision.gameObject.tag.Equals("Food") && collision.gameObject.activeSelf)
         {
+            // Hidden at once: Destroy waits for the frame's end, and another segment may touch it too.
+            collision.gameObject.SetActive(false);
             Destroy(collision.gameObject);
             gameMgr.EatFood();
         }
