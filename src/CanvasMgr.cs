@@ -19,6 +19,8 @@ public class CanvasMgr : MonoBehaviour
     public Text curscore_game;
     public Text curscore_gameover;
 
+    private bool isrestart;
+
     // Awake runs before any Start, so DataMgr.Start finds dataMgr set whatever the order
     void Awake()
     {
@@ -116,6 +118,12 @@ public class CanvasMgr : MonoBehaviour
 
     public void PlayAgain()
     {
+        // A second press before DelayStart has run would start a second snake.
+        if (isrestart)
+        {
+            return;
+        }
+        isrestart = true;
 
         gameMgr.DestroyBody();
 
@@ -128,6 +136,7 @@ public class CanvasMgr : MonoBehaviour
     {
         yield return new WaitForSeconds(0.3f);
         Debug.Log("延迟开始");
+        isrestart = false;
 
         
         canvas_gameover.SetActive(false);

@@ -209,6 +209,7 @@ public class GameTests : IDisposable
     {
         RunIntoWall();
         Assert.Null(game.Press("again"));
+        game.Press("again");
         Run(0.2f);
         Assert.True(game.canvasMgr.canvas_gameover.activeSelf);
         Run(0.1f);
