@@ -80,7 +80,7 @@ public class GameMgr : MonoBehaviour
             {
                 // The old head position becomes segment 0's new position, so the body follows the
                 // path one step behind.
-                var tem = this.transform.position;
+                var oldHeadPosition = this.transform.position;
 
                 // Positions are copied before any move, because each segment takes its
                 // predecessor's previous spot.
@@ -97,7 +97,7 @@ public class GameMgr : MonoBehaviour
                 lastdircetion = nowdircetion;
 
                 // Needs at least one segment; CreaetBody always makes three.
-                snakeBody[0].transform.position = tem;
+                snakeBody[0].transform.position = oldHeadPosition;
 
                 for (int i = 1; i < snakeBody.Count; i++)
                 {
@@ -119,17 +119,17 @@ public class GameMgr : MonoBehaviour
 
         for (int i = 0; i < 3; i++)
         {
-            var tem = Instantiate(body, pos[i].transform.position,Quaternion.identity);
+            var segment = Instantiate(body, pos[i].transform.position,Quaternion.identity);
             // Parented to the canvas so the UI prefab is drawn; scale reset to 1 because
             // reparenting changes it.
-            tem.transform.parent = canvas.transform;
-            tem.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-            snakeBody.Add(tem);
+            segment.transform.parent = canvas.transform;
+            segment.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+            snakeBody.Add(segment);
 
             if(i==0)
             {
                 // The "0" label marks this segment as the head for SnakeBody's collision checks.
-                tem.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = "0";
+                segment.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = "0";
 
             }
 
@@ -158,9 +158,9 @@ public class GameMgr : MonoBehaviour
         // Food may land on the snake; any overlap is handled as eating.
         float x = Random.Range(-2f, 2f);
         float y = Random.Range(-1.3f, 2.5f);
-        var tem = Instantiate(foolPrefab, new Vector3(x, y, 0),Quaternion.identity);
-        tem.transform.parent = canvas.transform;
-        tem.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+        var food = Instantiate(foolPrefab, new Vector3(x, y, 0),Quaternion.identity);
+        food.transform.parent = canvas.transform;
+        food.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
 
     }
 
@@ -168,10 +168,10 @@ public class GameMgr : MonoBehaviour
     {
         // The new segment spawns on the tail and separates on the next step, when the tail moves
         // on.
-        var tem = Instantiate(body, snakeBody[snakeBody.Count-1].transform.position, Quaternion.identity);
-        tem.transform.parent = canvas.transform;
-        tem.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-        snakeBody.Add(tem);
+        var segment = Instantiate(body, snakeBody[snakeBody.Count-1].transform.position, Quaternion.identity);
+        segment.transform.parent = canvas.transform;
+        segment.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+        snakeBody.Add(segment);
 
         canvasMgr.AddScore(1);
 
